@@ -789,29 +789,26 @@ namespace Business.BusinessModel
         {
             if (!mapModel.name.Equals(this.name))
             {
-                return false;
+                return true;
             }
 
             if (mapModel.FileType != this.FileType)
             {
-                return false;
+                return true;
             }
 
             if (mapModel.ChildsIdentifiers.Count != this.ChildsIdentifiers.Count)
             {
-                return false;
+                return true;
             }
 
             if (mapModel.ChildsIdentifiers.Count == this.ChildsIdentifiers.Count)
             {
                 foreach (string id in mapModel.ChildsIdentifiers)
                 {
-                    foreach (string tempId in this.ChildsIdentifiers)
+                    if (!this.ChildsIdentifiers.Contains(id))
                     {
-                        if (!id.Equals(tempId))
-                        {
-                            return false;
-                        }
+                        return true;
                     }
                 }
             }

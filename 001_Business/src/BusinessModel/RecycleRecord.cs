@@ -18,9 +18,9 @@ namespace Business.BusinessModel
         public RecycleRecord(MapModel source)
         {
             this.identifier = source.Identifier;
-            // The value MapData maps to Group and the value 1 maps to File. Any other file type
+            // A Folder maps to Group and the value 1 (Item) maps to File. Any other file type
             // leaves type at its default.
-            if (source.FileType == MapFileType.MapData)
+            if (source.FileType == MMMapType.Folder)
             {
                 this.type = RecycleRecordType.Group;
 

@@ -47,9 +47,8 @@ namespace Business.Model
         {
             ASMatchItem paret_Clone = new ASMatchItem(MatchText, Range, SourceText);
             paret_Clone.MatchText = MatchText;
-            // This throws if SubLatexs is still null, which holds until ConvertToLatex has
-            // produced more than one result.
-            paret_Clone.SubLatexs = this.SubLatexs.ToList();
+            // SubLatexs stays null until ConvertToLatex has produced more than one result.
+            paret_Clone.SubLatexs = this.SubLatexs?.ToList();
             paret_Clone.AssociationItem = this.AssociationItem;
             return paret_Clone;
         }
@@ -182,6 +181,10 @@ namespace Business.Model
                     Latex = combinedLatexList[0];
                     return;
                 }
+                else if (isVector)
+                {
+                    combinedLatexList = this.ParseLatexWithVector(AssociationItem.Latexs, this.CombineGroups(combinedReplaceStringList.Select(p => new List<string> { p }).ToList()), AssociationItem.Location, false, replaceStrings);
+                }
                 else
                 {
                     combinedLatexList = this.ParseLatexWithoutVector(AssociationItem.Latexs, combinedReplaceStringList, AssociationItem.Location, false);
@@ -230,10 +233,10 @@ namespace Business.Model
                 return strings;
             }
 
-            int index = 0;
             bool breakflag = false;
             foreach (string regularItem in combineLatexs)
             {
+                int index = 0;
                 string subString = regularItem;
                 //suberReplaceString used when split reuest full one
                 List<string> suberReplaceString = new List<string>();
@@ -643,6 +646,9 @@ namespace Business.Model
         /// </summary>
         public void DebugPrint()
         {
+            System.Diagnostics.Debug.WriteLine("MatchText: " + MatchText + ", SourceText: " + SourceText + ", Range: " + Range?.Location + "," + Range?.Length);
+            System.Diagnostics.Debug.WriteLine("Latex: " + Latex + ", SubLatexs: " + (SubLatexs == null ? "" : string.Join(" | ", SubLatexs)) + ", SubMatchItems: " + SubMatchItems?.Count);
+            AssociationItem?.DebugPrint();
         }
     }
 }

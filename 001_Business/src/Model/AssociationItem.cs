@@ -48,6 +48,7 @@ namespace Business.Model
         /// </summary>
         public void DebugPrint()
         {
+            System.Diagnostics.Debug.WriteLine("RegularExpression: " + RegularExpression + ", Latexs: " + (Latexs == null ? "" : string.Join(" | ", Latexs)) + ", Location: " + string.Join(",", Location));
         }
     }
 }

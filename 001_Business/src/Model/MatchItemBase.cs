@@ -81,8 +81,8 @@ namespace Business.Model
             rtnItem.MaxType = MaxType;
             rtnItem.Range = new Range(Range.Location, Range.Length);
             rtnItem.ParentMatchItem = this.ParentMatchItem;
-            // Sub-items are deep-cloned. rtnItem.SubMatchItems is never set here, so adding to it
-            // throws when the source has sub-items.
+            // Sub-items are deep-cloned into a new list.
+            rtnItem.SubMatchItems = SubMatchItems == null ? null : new List<MatchItemBase>();
             if (SubMatchItems != null)
                 SubMatchItems.ForEach(item =>
                 {

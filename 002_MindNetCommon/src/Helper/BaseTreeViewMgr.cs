@@ -63,13 +63,13 @@ namespace MindNetCommon.Helper
             TreeNode newNode = new TreeNode(mapModel.Name);
             newNode.Tag = mapModel;
             // Any other file type keeps the TreeNode defaults for image and font.
-            if (mapModel.FileType == MMMapType.MMFolderType)
+            if (mapModel.FileType == MMMapType.Folder)
             {
                 newNode.ImageIndex = FolderTreeViewNodeImageIndex;
                 newNode.SelectedImageIndex = FolderTreeViewNodeImageIndex;
                 newNode.NodeFont = DefFolderNodeFont;
             }
-            else if (mapModel.FileType == MMMapType.MMMapeFileType)
+            else if (mapModel.FileType == MMMapType.Item)
             {
                 newNode.ImageIndex = NormalTreeViewNodeImageIndex;
                 newNode.SelectedImageIndex = NormalTreeViewNodeClickImageIndex;
@@ -254,7 +254,7 @@ namespace MindNetCommon.Helper
             {
                 return false;
             }
-            if (mapModel.FileType == MMMapType.MMFolderType)
+            if (mapModel.FileType == MMMapType.Folder)
             {
                 return true;
             }

@@ -16,6 +16,7 @@ using Infrastucture.EventNames;
 using Microsoft.Practices.Prism.Events;
 using Newtonsoft.Json;
 using DAL;
+using Common;
 
 namespace MindNetCommon.Helper
 {
@@ -222,7 +223,7 @@ namespace MindNetCommon.Helper
                 {
                     continue;
                 }
-                string imagePath = LocalConfigHelper.GetImageNodeResFile(node.Identifier);
+                string imagePath = ImageUtil.GetImageNodeResFile(node.Identifier);
                 if (string.IsNullOrEmpty(imagePath) == true)
                 {
                     continue;
@@ -232,6 +233,7 @@ namespace MindNetCommon.Helper
                 {
                     continue;
                 }
+                ResizeNodeImageIfNeed(fileInfo, imagePath);
                 {
                     // Requesting a node again replaces its queued entry and puts it at the front.
                     // The queue then holds one entry per node, and newest requests go first.

@@ -1,0 +1,22 @@
+using System;
+using System.IO;
+using System.Linq;
+
+namespace Common
+{
+    public static class ImageUtil
+    {
+        /// <summary>
+        /// 获取节点图片文件：the file in the images folder whose name holds the identifier, or null.
+        /// </summary>
+        public static string GetImageNodeResFile(string identifier)
+        {
+            string imagePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "MindNetAPP", "MindNet", "1.0.0.0", "Images");
+            if (string.IsNullOrEmpty(identifier) || !Directory.Exists(imagePath))
+            {
+                return null;
+            }
+            return Directory.GetFiles(imagePath).FirstOrDefault(p => Path.GetFileName(p).Contains(identifier));
+        }
+    }
+}

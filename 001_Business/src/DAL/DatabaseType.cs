@@ -1,0 +1,11 @@
+namespace DAL
+{
+    /// <summary>
+    /// Both values name the local SQLite database.
+    /// </summary>
+    public enum DatabaseType
+    {
+        DataBaseLocal,
+        SqliteDatabase
+    }
+}

@@ -1,0 +1,6 @@
+namespace Business.Enum
+{
+    public enum MMLineType
+    {
+    }
+}

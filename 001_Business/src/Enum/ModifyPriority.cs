@@ -1,0 +1,7 @@
+namespace Business.Enum
+{
+    public enum ModifyPriority
+    {
+        HIGH
+    }
+}

@@ -1,0 +1,8 @@
+namespace Business.Enum
+{
+    public enum PageLayoutType
+    {
+        MindMap,
+        LogicalStructureMap
+    }
+}

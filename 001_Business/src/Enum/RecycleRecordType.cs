@@ -1,0 +1,9 @@
+namespace Business.Enum
+{
+    public enum RecycleRecordType
+    {
+        Group,
+        File,
+        Project
+    }
+}
