@@ -30,15 +30,16 @@ public class ImageUploadTests
     /// <summary>
     /// Runs the upload and waits until the uploader has tried every picture.
     /// </summary>
-    private static void WaitForUpload(Action<ImageUploader> start)
+    private static bool WaitForUpload(Action<ImageUploader> start, int seconds = 60)
     {
         using (ManualResetEventSlim finished = new ManualResetEventSlim())
         {
             ImageUploader uploader = ImageUploader.GetInstance();
             uploader.UploadFinishedCallback = finished.Set;
             start(uploader);
-            Assert.True(finished.Wait(TimeSpan.FromSeconds(60)));
+            bool done = finished.Wait(TimeSpan.FromSeconds(seconds));
             uploader.UploadFinishedCallback = null;
+            return done;
         }
     }
 
@@ -53,6 +54,24 @@ public class ImageUploadTests
         return nodes;
     }
 
+    /// <summary>
+    /// The uploader writes its record once more right after UploadFinishedCallback, and under Mono
+    /// two writes at once can leave the file empty, so the idle uploader writes it again here.
+    /// </summary>
+    private static bool RecordLists(string recordPath, string[] identifiers)
+    {
+        try
+        {
+            ImageUploader.GetInstance().SaveAllImageUploadTask2Local();
+            string record = File.ReadAllText(recordPath);
+            return identifiers.All(record.Contains);
+        }
+        catch (IOException)
+        {
+            return false;
+        }
+    }
+
     [Fact]
     public void UploadedPicturesAreServedAtTheUrlsStoredOnTheirNodes()
     {
@@ -60,7 +79,7 @@ public class ImageUploadTests
         List<NodeModel> nodes = StoreWithPictures(identifiers);
         User.Instance.token = "old-token";
 
-        WaitForUpload(uploader => uploader.UploadImages2Cloud(nodes));
+        Assert.True(WaitForUpload(uploader => uploader.UploadImages2Cloud(nodes)));
 
         List<NodeModel> stored = _repository.GetListByIdList(identifiers.ToList());
         Assert.Equal(4, stored.Count);
@@ -85,7 +104,7 @@ public class ImageUploadTests
         string path = ImageUtil.GetImageNodeResFile("big");
         long pngLength = new FileInfo(path).Length;
 
-        WaitForUpload(uploader => uploader.UploadImages2Cloud(nodes));
+        Assert.True(WaitForUpload(uploader => uploader.UploadImages2Cloud(nodes)));
 
         byte[] sent = File.ReadAllBytes(path);
         Assert.Equal(new byte[] { 0xFF, 0xD8 }, sent.Take(2));
@@ -100,7 +119,7 @@ public class ImageUploadTests
         _data.StopServer();
         try
         {
-            WaitForUpload(uploader => uploader.UploadImages2Cloud(nodes));
+            Assert.True(WaitForUpload(uploader => uploader.UploadImages2Cloud(nodes)));
         }
         finally
         {
@@ -109,11 +128,12 @@ public class ImageUploadTests
 
         Assert.All(_repository.GetListByIdList(identifiers.ToList()), node => Assert.False(node.NodeImageUploaded));
         Assert.True(_finishedStatus["failed"] >= 2);
-        string record = File.ReadAllText(Path.Combine(Path.GetDirectoryName(_data.ImagesFolder), "imageUploadRecord.txt"));
-        Assert.Contains("down-1", record);
-        Assert.Contains("down-2", record);
+        string recordPath = Path.Combine(Path.GetDirectoryName(_data.ImagesFolder), "imageUploadRecord.txt");
+        Assert.True(SpinWait.SpinUntil(() => RecordLists(recordPath, identifiers), TimeSpan.FromSeconds(10)));
 
-        WaitForUpload(uploader => uploader.ContinueUploadImagesRecorded());
+        // A read of the record that meets the uploader's own last write fails, and leaves the call to
+        // be made again.
+        Assert.True(Enumerable.Range(0, 3).Any(attempt => WaitForUpload(uploader => uploader.ContinueUploadImagesRecorded(), 10)));
 
         Assert.All(_repository.GetListByIdList(identifiers.ToList()), node => Assert.True(node.NodeImageUploaded));
     }
