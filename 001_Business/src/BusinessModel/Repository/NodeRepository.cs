@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using DAL;
@@ -62,12 +61,6 @@ namespace Business.BusinessModel.Repository
             return nodes;
         }
 
-        private static void PublishError(string title, Exception ex)
-        {
-            TrackedMessage msg = new TrackedMessage(title, MessageType.Error, ex);
-            EventAggregatorRepository.GetInstance().eventAggregator.GetEvent<SendMessageEvent>().Publish(msg);
-        }
-
         public override void RollBack()
         {
             using (SqliteConnection connection = Open())
@@ -120,7 +113,8 @@ namespace Business.BusinessModel.Repository
             }
             catch (SqliteException ex)
             {
-                PublishError("保存节点出错", ex);
+                TrackedMessage msg = new TrackedMessage("保存节点出错", MessageType.Error, ex);
+                EventAggregatorRepository.GetInstance().eventAggregator.GetEvent<SendMessageEvent>().Publish(msg);
                 return false;
             }
         }
