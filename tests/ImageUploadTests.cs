@@ -133,7 +133,12 @@ public class ImageUploadTests
 
         // A read of the record that meets the uploader's own last write fails, and leaves the call to
         // be made again.
-        Assert.True(Enumerable.Range(0, 3).Any(attempt => WaitForUpload(uploader => uploader.ContinueUploadImagesRecorded(), 10)));
+        bool continued = false;
+        for (int attempt = 0; attempt < 3 && !continued; attempt++)
+        {
+            continued = WaitForUpload(uploader => uploader.ContinueUploadImagesRecorded(), 10);
+        }
+        Assert.True(continued);
 
         Assert.All(_repository.GetListByIdList(identifiers.ToList()), node => Assert.True(node.NodeImageUploaded));
     }
