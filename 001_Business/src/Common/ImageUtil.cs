@@ -7,11 +7,19 @@ namespace Common
     public static class ImageUtil
     {
         /// <summary>
+        /// 节点图片目录, where MindImageNode.SaveImage writes.
+        /// </summary>
+        public static string ImagesFolder
+        {
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "MindNetAPP", "MindNet", "1.0.0.0", "Images"); }
+        }
+
+        /// <summary>
         /// 获取节点图片文件：the file in the images folder whose name holds the identifier, or null.
         /// </summary>
         public static string GetImageNodeResFile(string identifier)
         {
-            string imagePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "MindNetAPP", "MindNet", "1.0.0.0", "Images");
+            string imagePath = ImagesFolder;
             if (string.IsNullOrEmpty(identifier) || !Directory.Exists(imagePath))
             {
                 return null;

@@ -1,5 +1,5 @@
-using System;
 using System.IO;
+using Common;
 
 namespace WPFMindControls.Data
 {
@@ -8,11 +8,11 @@ namespace WPFMindControls.Data
         public static class Util
         {
             /// <summary>
-            /// 节点图片的保存路径, in the images folder where MindImageNode.SaveImage writes.
+            /// 节点图片的保存路径, in the images folder where ImageUtil looks for it.
             /// </summary>
             public static string CreateImageResPath(string identifier)
             {
-                return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "MindNetAPP", "MindNet", "1.0.0.0", "Images", identifier + ".png");
+                return Path.Combine(ImageUtil.ImagesFolder, identifier + ".png");
             }
         }
     }
