@@ -12,6 +12,7 @@ using DAL;
 using Infrastucture;
 using Infrastucture.EventNames;
 using MindNetCommon.Helper;
+using Newtonsoft.Json;
 using Xunit;
 
 [Collection("LocalData")]
@@ -58,17 +59,16 @@ public class ImageUploadTests
     /// The uploader writes its record once more right after UploadFinishedCallback, and under Mono
     /// two writes at once can leave the file empty, so the idle uploader writes it again here.
     /// </summary>
-    private static bool RecordLists(string recordPath, string[] identifiers)
+    private static List<ImageUploadModel> ReadRecord(string recordPath)
     {
         try
         {
             ImageUploader.GetInstance().SaveAllImageUploadTask2Local();
-            string record = File.ReadAllText(recordPath);
-            return identifiers.All(record.Contains);
+            return JsonConvert.DeserializeObject<List<ImageUploadModel>>(File.ReadAllText(recordPath));
         }
-        catch (IOException)
+        catch (Exception ex) when (ex is IOException || ex is JsonException)
         {
-            return false;
+            return null;
         }
     }
 
@@ -127,9 +127,17 @@ public class ImageUploadTests
         }
 
         Assert.All(_repository.GetListByIdList(identifiers.ToList()), node => Assert.False(node.NodeImageUploaded));
-        Assert.True(_finishedStatus["failed"] >= 2);
+        Assert.Equal(6, _finishedStatus["failed"]);
+        // Each failed try lists the picture once more in the record: three tries, then no more.
         string recordPath = Path.Combine(Path.GetDirectoryName(_data.ImagesFolder), "imageUploadRecord.txt");
-        Assert.True(SpinWait.SpinUntil(() => RecordLists(recordPath, identifiers), TimeSpan.FromSeconds(10)));
+        List<ImageUploadModel> record = null;
+        Assert.True(SpinWait.SpinUntil(() => (record = ReadRecord(recordPath)) != null, TimeSpan.FromSeconds(10)));
+        foreach (string identifier in identifiers)
+        {
+            List<ImageUploadModel> tries = record.FindAll(p => p.Identifier == identifier);
+            Assert.Equal(3, tries.Count);
+            Assert.All(tries, p => Assert.Equal(3, p.FailedTimes));
+        }
 
         // A read of the record that meets the uploader's own last write fails, and leaves the call to
         // be made again.

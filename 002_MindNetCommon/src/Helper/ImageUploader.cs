@@ -31,8 +31,7 @@ namespace MindNetCommon.Helper
 
         public UploadFinished UploadFinishedCallback { get; set; }
         /// <summary>
-        /// A missing setting converts to 0. The value is the byte limit for resizing and also the
-        /// bound on FailedTimes for re-queuing.
+        /// A missing setting converts to 0. The value is the byte limit for resizing.
         /// </summary>
         private readonly long ImageMaxSize = Convert.ToInt32(ConfigurationManager.AppSettings["ImageMaxSize"]);
         private readonly List<ImageUploadModel> ImageUploadModels = new List<ImageUploadModel>();
@@ -48,6 +47,10 @@ namespace MindNetCommon.Helper
         /// This is the most images in one batch.
         /// </summary>
         private readonly int ImageCountPerTask = 3;
+        /// <summary>
+        /// This is the most failed tries of one image before it is no longer re-queued.
+        /// </summary>
+        private readonly int MaxFailedTimes = 3;
 
         private readonly object locker = new object();
 
@@ -109,7 +112,7 @@ namespace MindNetCommon.Helper
                         // Counts were just incremented by UpdateErrorInfo, so this filter sees the
                         // attempt that just failed. Every failed image also goes onto the failed
                         // list, including those re-queued here.
-                        List<ImageUploadModel> temp = failedImages.FindAll(p => p.FailedTimes < ImageMaxSize);
+                        List<ImageUploadModel> temp = failedImages.FindAll(p => p.FailedTimes < MaxFailedTimes);
                         this.ImageUploadModels.AddRange(temp);
                         this.FailedImageUploadModels.AddRange(failedImages);
                     }
