@@ -9,6 +9,7 @@ using Business.BusinessModel;
 using Business.BusinessModel.Repository;
 using Business.Enum;
 using Business.Model;
+using Common;
 using DAL;
 using MindNetCommon.Helper;
 
@@ -71,7 +72,7 @@ namespace Example
             formula.ConvertToLatex(false);
             Console.WriteLine("a/b as LaTeX: " + formula.Latex);
 
-            string imagesFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "MindNetAPP", "MindNet", "1.0.0.0", "Images");
+            string imagesFolder = ImageUtil.ImagesFolder;
             Directory.CreateDirectory(imagesFolder);
             List<NodeModel> nodes = new List<NodeModel>();
             foreach (Color color in new[] { Color.SteelBlue, Color.Orange })
