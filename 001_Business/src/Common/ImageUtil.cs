@@ -7,11 +7,19 @@ namespace Common
     public static class ImageUtil
     {
         /// <summary>
+        /// 本地数据目录: the database, the upload record and the images folder live here.
+        /// </summary>
+        public static string DataFolder
+        {
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "MindNetAPP", "MindNet", "1.0.0.0"); }
+        }
+
+        /// <summary>
         /// 节点图片目录, where MindImageNode.SaveImage writes.
         /// </summary>
         public static string ImagesFolder
         {
-            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "MindNetAPP", "MindNet", "1.0.0.0", "Images"); }
+            get { return Path.Combine(DataFolder, "Images"); }
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Common;
 using Microsoft.Data.Sqlite;
 
 namespace DAL
@@ -11,7 +12,7 @@ namespace DAL
     {
         public static SqliteConnection OpenConnection()
         {
-            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "MindNetAPP", "MindNet", "1.0.0.0");
+            string folder = ImageUtil.DataFolder;
             Directory.CreateDirectory(folder);
             SqliteConnection connection = new SqliteConnection("Data Source=" + Path.Combine(folder, "MindNet.db"));
             connection.Open();

@@ -22,7 +22,7 @@ namespace MindNetCommon.Helper
 {
     public class ImageUploader
     {
-        private static readonly string _basePath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\MindNetAPP\\MindNet\\1.0.0.0\\";
+        private static readonly string _basePath = ImageUtil.DataFolder + "\\";
 
         private static ImageUploader instance = null;
         private bool uploadContinued;
