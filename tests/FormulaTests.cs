@@ -39,6 +39,9 @@ public class FormulaTests
     public void VectorOperandsAreWrapped()
     {
         Assert.Equal(@"\frac{\overrightarrow{a}}{\overrightarrow{b}}", Convert("a/b", true, @"\frac{ }{ }").Latex);
+        // The squared form of a sine belongs to the squared template alone.
+        Assert.Equal(new[] { @"{\overrightarrow{sin}^2{x}} ", @"{\overrightarrow{sinx}}^2", @"\frac{\overrightarrow{sinx}}{\overrightarrow{b}}" },
+            Convert("sinx/b", true, "{ }^2", @"\frac{ }{ }").SubLatexs);
     }
 
     [Fact]

@@ -37,13 +37,19 @@ namespace Business.BusinessModel
         }
 
         /// <summary>
-        /// If the action throws, the transaction is never committed.
+        /// If the action throws, the transaction is still committed before the exception goes on.
         /// </summary>
         public void runActionInUndoTransaction(Action action)
         {
             actionManager.CreateTransaction();
-            action();
-            actionManager.CommitTransaction();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                actionManager.CommitTransaction();
+            }
             if (ReflushUndoState != null)
             {
                 ReflushUndoState(this);

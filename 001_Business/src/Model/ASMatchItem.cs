@@ -101,7 +101,9 @@ namespace Business.Model
                         if (this.SubMatchItems[subMatchItemsCount].Range.Location == replaceItemRange.Location)
                         {
                             //相当于第一个元素
-                            ancestorItem = this.SubMatchItems.ToArray()[subMatchItemsCount];
+                            // Its Latex and Range are copied, so the sub-item itself stays unchanged.
+                            ancestorItem.Latex = this.SubMatchItems[subMatchItemsCount].Latex;
+                            ancestorItem.Range = this.SubMatchItems[subMatchItemsCount].Range;
                             subMatchItemsCount++;
                         }
                         //由其他字段替换之后
@@ -387,6 +389,7 @@ namespace Business.Model
             {
                 foreach (List<string> list in combinedVectorReplaceStringsList)
                 {
+                    tempLatex = string.Empty;
                     string subString = latexItem;
                     int index = 0;
                     int charIndex = 0;
