@@ -39,7 +39,7 @@ namespace MindNetCommon.Helper
                         reqDatas.Add(data);
                     }
                     ImageUploadResult res = JsonConvert.DeserializeObject<ImageUploadResult>(ServerSessionUtil.UploadImageData(User.Instance, reqDatas));
-                    string state = res.state;
+                    string state = res?.state;
                     // The stored token is replaced only when state is "200" and the token is
                     // non-empty.
                     if (!string.IsNullOrEmpty(state) && state.Equals("200") && !string.IsNullOrEmpty(res.token))
@@ -71,8 +71,10 @@ namespace MindNetCommon.Helper
                 }
                 catch (Exception e)
                 {
-                    // On any exception every queued image is reported failed, and then the error
-                    // is published as a message.
+                    // On any exception every queued image is reported failed, once, and then the
+                    // error is published as a message. This also holds when the callback itself threw.
+                    successModels.Clear();
+                    failedModels.Clear();
                     failedModels.AddRange(UploadImages);
                     ImageUploadCallback?.Invoke(successModels, failedModels);
                     TrackedMessage trackedMessage = new TrackedMessage("上传节点图片时出错！", MessageType.Exception,e);

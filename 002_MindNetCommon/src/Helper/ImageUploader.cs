@@ -106,24 +106,31 @@ namespace MindNetCommon.Helper
 
                 UploadTask.ImageUploadCallback = (List<ImageUploadModel> successImages, List<ImageUploadModel> failedImages) =>
                 {
-                    if (failedImages != null && failedImages.Count > 0)
+                    // The whole callback holds the lock, so the queue and the pool are never changed
+                    // by it and by UploadImages2Cloud at once.
+                    lock (locker)
                     {
-                        UpdateErrorInfo(failedImages);
-                        // Counts were just incremented by UpdateErrorInfo, so this filter sees the
-                        // attempt that just failed. Every failed image also goes onto the failed
-                        // list, including those re-queued here.
-                        List<ImageUploadModel> temp = failedImages.FindAll(p => p.FailedTimes < MaxFailedTimes);
-                        this.ImageUploadModels.AddRange(temp);
-                        this.FailedImageUploadModels.AddRange(failedImages);
+                        if (failedImages != null && failedImages.Count > 0)
+                        {
+                            UpdateErrorInfo(failedImages);
+                            // Counts were just incremented by UpdateErrorInfo, so this filter sees the
+                            // attempt that just failed. Every failed image also goes onto the failed
+                            // list, including those re-queued here.
+                            List<ImageUploadModel> temp = failedImages.FindAll(p => p.FailedTimes < MaxFailedTimes);
+                            this.ImageUploadModels.AddRange(temp);
+                            this.FailedImageUploadModels.AddRange(failedImages);
+                        }
+                        if (successImages != null && successImages.Count > 0)
+                        {
+                            UpdateImageInfo(successImages);
+                            // A picture that failed before and has now been uploaded is no longer failed.
+                            this.FailedImageUploadModels.RemoveAll(p => successImages.Exists(s => s.Identifier.Equals(p.Identifier)));
+                        }
+                        // This must stay last. The Remove fires UploadingTaskPool_CollectionChanged,
+                        // which starts the next batch, publishes counts and saves the record, so
+                        // re-queued images have to be back in the queue first.
+                        this.UploadingTaskPool.Remove(UploadTask);
                     }
-                    if (successImages != null && successImages.Count > 0)
-                    {
-                        UpdateImageInfo(successImages);
-                    }
-                    // This must stay last. The Remove fires UploadingTaskPool_CollectionChanged,
-                    // which starts the next batch, publishes counts and saves the record, so
-                    // re-queued images have to be back in the queue first.
-                    this.UploadingTaskPool.Remove(UploadTask);
                 };
 
                 return UploadTask;
@@ -237,6 +244,7 @@ namespace MindNetCommon.Helper
                     continue;
                 }
                 ResizeNodeImageIfNeed(fileInfo, imagePath);
+                lock (locker)
                 {
                     // Requesting a node again replaces its queued entry and puts it at the front.
                     // The queue then holds one entry per node, and newest requests go first.
@@ -265,13 +273,16 @@ namespace MindNetCommon.Helper
 
             // Only one batch is started here. Later batches start from the Remove in the task
             // callback, so the pool never grows past MaxUploadTaskCount.
-            if (UploadingTaskPool.Count < MaxUploadTaskCount)
+            lock (locker)
             {
-                ImageUploadTask UploadTask = GetImageUploadTask();
-                if (UploadTask != null)
+                if (UploadingTaskPool.Count < MaxUploadTaskCount)
                 {
-                    UploadingTaskPool.Add(UploadTask);
-                    UploadTask.StartUpload();
+                    ImageUploadTask UploadTask = GetImageUploadTask();
+                    if (UploadTask != null)
+                    {
+                        UploadingTaskPool.Add(UploadTask);
+                        UploadTask.StartUpload();
+                    }
                 }
             }
             SaveAllImageUploadTask2Local();
@@ -427,7 +438,7 @@ namespace MindNetCommon.Helper
                         EncoderParameters encoderParameters = new EncoderParameters(1);
                         encoderParameters.Param[0] = encoderParameter;
                         newBitmap.Save(memoryStream, imageCodecInfo, encoderParameters);
-                        return memoryStream.GetBuffer();
+                        return memoryStream.ToArray();
                     }
                 }
             }
