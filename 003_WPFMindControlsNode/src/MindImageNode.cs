@@ -80,7 +80,8 @@ namespace WPFMindControls.Node
         /// <summary>
         /// Runs on a worker thread. The picture is frozen so that the UI thread can use it. The
         /// node is drawn through the Dispatcher only if the map still shows the map this node
-        /// belongs to. An empty URL or an empty download leaves the placeholder in place.
+        /// belongs to. An empty URL, an empty download or one that does not decode leaves the
+        /// placeholder in place.
         /// </summary>
         private void LoadImage(NodeModel nodeModel)
         {
@@ -92,6 +93,10 @@ namespace WPFMindControls.Node
                 if (b != null && b.Length > 0)
                 {
                     BitmapImage image = ByteArrayToBitmapImage(b);
+                    if (image == null)
+                    {
+                        return;
+                    }
                     ContentImage = image;
                     if (ContentImage.CanFreeze)
                     {
@@ -521,7 +526,11 @@ namespace WPFMindControls.Node
                 // Handles are placed again on every draw, so they follow moves and resizes.
                 if (this.Selected)
                 {
-                    ConfigResizingAdorner();
+                    // As in Select, only a node with a parent has handles.
+                    if (this.Parent != null)
+                    {
+                        ConfigResizingAdorner();
+                    }
                     var contentRect = ContentRect;
                     drawingContext.PushGuidelineSet(this.GenerateGuidelines(contentRect.Location, contentRect.Size));
 
@@ -533,7 +542,10 @@ namespace WPFMindControls.Node
                     }
 
                     drawer.DrawRoundedRectangle(contentRect,  MindBaseNode._BorderRadius, Brushes.Transparent, borderAdornerPen, drawingContext);
-                    RenderAdorner();
+                    if (this.Parent != null)
+                    {
+                        RenderAdorner();
+                    }
                 }
             }
             base.Render();
@@ -634,15 +646,15 @@ namespace WPFMindControls.Node
                 if (height < MinImageSize || width < MinImageSize)
                 {
                     double heightWidthRatio = width / height;
-                    if (height < MinImageSize || height < width && width < MinImageSize)
+                    if (height <= width)
                     {
-                        //图片的高小于最小高，或者图片的宽大于图片的高时 且图片的宽小于最小宽
+                        //图片的高为短边
                         height = MinImageSize + 5;
                         width = Math.Round(height * heightWidthRatio);
                     }
                     else
                     {
-                        //图片的宽小于最小宽，或者图片的高大于图片的宽时  且图片的高小于最小高
+                        //图片的宽为短边
                         width = MinImageSize + 5;
                         height = Math.Round(width / heightWidthRatio);
                     }

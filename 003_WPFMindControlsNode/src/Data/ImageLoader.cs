@@ -42,12 +42,20 @@ namespace WPFMindControls.Data
                 BitmapImage bitmap = null;
                 if (bytes != null)
                 {
-                    bitmap = new BitmapImage();
-                    bitmap.BeginInit();
-                    bitmap.CacheOption = BitmapCacheOption.OnLoad;
-                    bitmap.StreamSource = new MemoryStream(bytes);
-                    bitmap.EndInit();
-                    bitmap.Freeze();
+                    // Bytes that do not decode give null, as a missing picture does.
+                    try
+                    {
+                        bitmap = new BitmapImage();
+                        bitmap.BeginInit();
+                        bitmap.CacheOption = BitmapCacheOption.OnLoad;
+                        bitmap.StreamSource = new MemoryStream(bytes);
+                        bitmap.EndInit();
+                        bitmap.Freeze();
+                    }
+                    catch
+                    {
+                        bitmap = null;
+                    }
                 }
                 callback(nodeModel, bitmap, loadType);
             });
