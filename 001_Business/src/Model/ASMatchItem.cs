@@ -45,12 +45,12 @@ namespace Business.Model
         /// </summary>
         public override MatchItemBase Clone()
         {
-            ASMatchItem paret_Clone = new ASMatchItem(MatchText, Range, SourceText);
-            paret_Clone.MatchText = MatchText;
+            ASMatchItem clone = new ASMatchItem(MatchText, Range, SourceText);
+            clone.MatchText = MatchText;
             // SubLatexs stays null until ConvertToLatex has produced more than one result.
-            paret_Clone.SubLatexs = this.SubLatexs?.ToList();
-            paret_Clone.AssociationItem = this.AssociationItem;
-            return paret_Clone;
+            clone.SubLatexs = this.SubLatexs?.ToList();
+            clone.AssociationItem = this.AssociationItem;
+            return clone;
         }
         /// <summary>
         /// 该MatchItem转换为Latex格式
@@ -65,7 +65,6 @@ namespace Business.Model
                 List<string> combinedLatexList = new List<string>();
                 string matchedString = MatchText;
                 List<string> regularItems = this.AssociationItem.Latexs;
-                List<int> location = this.AssociationItem.Location;
 
                 // These are operand runs of letters, digits, Chinese digits, parentheses, dots,
                 // quotes and "!". When the text has "!=", the "!" is dropped so it is not taken
@@ -95,7 +94,6 @@ namespace Business.Model
                     //用来组织最终的公式
                     if (this.SubMatchItems?.Count > 0 && this.SubMatchItems.Count > subMatchItemsCount)
                     {
-                        List<MatchItemBase> tempSubMatchItem = new List<MatchItemBase>();
                         //计算出该平铺区域最终的结果
                         MatchItemBase ancestorItem = new MatchItemBase();
                         if (this.SubMatchItems[subMatchItemsCount].Range.Location == replaceItemRange.Location)
@@ -203,8 +201,7 @@ namespace Business.Model
                 Infrastucture.EventAggregatorRepository.GetInstance().eventAggregator.GetEvent<Infrastucture.EventNames.SendMessageEvent>().Publish(msg);
             }
         }
-        private static int replaceInt = 0x2B1A;
-        private static char replaceChar = (char)replaceInt;
+        private static char replaceChar = '\u2B1A';
         /// <summary>
         /// 组合替换（不包含向量）
         /// </summary>
@@ -240,8 +237,8 @@ namespace Business.Model
             {
                 int index = 0;
                 string subString = regularItem;
-                //suberReplaceString used when split reuest full one
-                List<string> suberReplaceString = new List<string>();
+                // heldResults keeps the slot-0 results until slot 1 is filled.
+                List<string> heldResults = new List<string>();
                 if (breakflag)
                 {
                     break;
@@ -271,9 +268,9 @@ namespace Business.Model
                                 break;
                             }
 
-                            StringBuilder financeString = new StringBuilder(subString);
-                            financeString.Replace(character, replaceString, i, 1);
-                            subString = financeString.ToString();
+                            StringBuilder filledTemplate = new StringBuilder(subString);
+                            filledTemplate.Replace(character, replaceString, i, 1);
+                            subString = filledTemplate.ToString();
 
                             // With one slot, each filled template is a result. With more, results
                             // for slot 0 are held and written out when slot 1 is filled.
@@ -285,24 +282,24 @@ namespace Business.Model
                                     {
                                         // An empty "{ }" group is swapped for replaceChar so that
                                         // its space is not taken for a slot later.
-                                        subString = financeString.Replace("{" + character + "}", "{" + replaceChar.ToString() + "}").ToString();
+                                        subString = filledTemplate.Replace("{" + character + "}", "{" + replaceChar.ToString() + "}").ToString();
                                     }
                                     strings.Add(subString);
                                 }
                                 else
                                 {
                                     //when latex location has more one，save for next step
-                                    suberReplaceString.Add(subString);
+                                    heldResults.Add(subString);
                                 }
                             }
                             //保存下一个替换串的结果，用于下一次match
                             else if (targetIndex == 1)
                             {
-                                foreach (string item in suberReplaceString)
+                                foreach (string item in heldResults)
                                 {
                                     if (subString.Contains("{ }"))
                                     {
-                                        subString = financeString.Replace("{" + character + "}", "{" + replaceChar.ToString() + "}").ToString();
+                                        subString = filledTemplate.Replace("{" + character + "}", "{" + replaceChar.ToString() + "}").ToString();
                                     }
                                     strings.Add(subString);
                                 }
@@ -408,7 +405,7 @@ namespace Business.Model
                                 //target replace string  
                                 string replaceString = list[targetIndex];
 
-                                StringBuilder financeString = new StringBuilder(subString);
+                                StringBuilder filledTemplate = new StringBuilder(subString);
                                 //vector matching
                                 if (replaceStrings.Contains(replaceString))
                                 {
@@ -419,12 +416,12 @@ namespace Business.Model
                                         if (isTrigonometric)
                                             replaceString = string.Format("{0}^o", replaceString);
                                         replaceString = @"\overrightarrow{" + replaceString + "}";
-                                        financeString.Replace(character, replaceString, charIndex, 1);
+                                        filledTemplate.Replace(character, replaceString, charIndex, 1);
                                     }
                                     else
                                     {
                                         replaceString = @"\overrightarrow{" + replaceString + "}";
-                                        financeString.Replace(character, replaceString);
+                                        filledTemplate.Replace(character, replaceString);
                                     }
                                 }
                                 else
@@ -433,19 +430,19 @@ namespace Business.Model
                                     {
                                         if (isTrigonometric)
                                             replaceString = string.Format("{0}^o", replaceString);
-                                        financeString.Replace(character, replaceString, charIndex, 1);
+                                        filledTemplate.Replace(character, replaceString, charIndex, 1);
                                     }
                                     else
                                     {
                                         //\overrightarrow{a}=\overrightarrow{b};a+b=c
-                                        financeString.Replace(character, replaceString);
+                                        filledTemplate.Replace(character, replaceString);
                                     }
 
                                 }
 
                                 index++;
 
-                                subString = financeString.ToString();
+                                subString = filledTemplate.ToString();
                                 if (latexItem.Equals("{ }^2") || latexItem.Equals("{ }^3"))
                                 {
                                     //处理带PI的平方格式
@@ -553,34 +550,34 @@ namespace Business.Model
             string matchedString = replaceStringsList[0][0];
             Regex regexToReplace = new Regex(@"[a-zA-Z]+");
             var matches = regexToReplace.Matches(matchedString);
-            string secondString = string.Empty;
-            string firstString = string.Empty;
+            string baseString = string.Empty;
+            string subscriptString = string.Empty;
             foreach (Match item in matches)
             {
-                secondString = matchedString.Substring(item.Index, item.Length);
+                baseString = matchedString.Substring(item.Index, item.Length);
                 break;
             }
 
             // The first letter run is split from the rest. "a12" gives "a" and "12". If the string
             // is only letters, its first character is split off instead.
-            if (secondString.Length < matchedString.Length)
+            if (baseString.Length < matchedString.Length)
             {
-                firstString = matchedString.Substring(secondString.Length, matchedString.Length - secondString.Length);
+                subscriptString = matchedString.Substring(baseString.Length, matchedString.Length - baseString.Length);
             }
             else
             {
-                secondString = matchedString.Substring(0, 1);
-                firstString = matchedString.Substring(secondString.Length, matchedString.Length - secondString.Length);
+                baseString = matchedString.Substring(0, 1);
+                subscriptString = matchedString.Substring(baseString.Length, matchedString.Length - baseString.Length);
             }
-            List<string> strs = new List<string>();
-            strs.Add(secondString);
+            List<string> baseItem = new List<string>();
+            baseItem.Add(baseString);
 
-            List<string> strs1 = new List<string>();
-            strs1.Add(firstString);
+            List<string> subscriptItem = new List<string>();
+            subscriptItem.Add(subscriptString);
 
             List<List<string>> newMatchedStringsList = new List<List<string>>();
-            newMatchedStringsList.Add(strs);
-            newMatchedStringsList.Add(strs1);
+            newMatchedStringsList.Add(baseItem);
+            newMatchedStringsList.Add(subscriptItem);
             return newMatchedStringsList;
         }
         /// <summary>

@@ -38,8 +38,7 @@ namespace Business.Model
             for (int i = 0; i < location.Count; i++)
             {
                 // Each entry must parse as a value from 0 to 65535, or ToUInt16 throws.
-                int temp = Convert.ToUInt16(location[i]);
-                this.Location.Add(temp);
+                this.Location.Add(Convert.ToUInt16(location[i]));
             }
         }
         /// <summary>

@@ -84,12 +84,7 @@ namespace Business.Model
             // Sub-items are deep-cloned into a new list.
             rtnItem.SubMatchItems = SubMatchItems == null ? null : new List<MatchItemBase>();
             if (SubMatchItems != null)
-                SubMatchItems.ForEach(item =>
-                {
-                    MatchItemBase temp = item.Clone();
-                    rtnItem.SubMatchItems.Add(temp);
-                }
-                );
+                SubMatchItems.ForEach(item => rtnItem.SubMatchItems.Add(item.Clone()));
             return rtnItem;
         }
     }
