@@ -767,11 +767,11 @@ namespace Business.BusinessModel
                     // Only the first non-null child is followed. Its result is returned even if
                     // that branch holds no Item, in which case the deepest map reached on that
                     // path comes back.
-                    foreach (MapModel chileMap in ChildFileModels)
+                    foreach (MapModel childMap in ChildFileModels)
                     {
-                        if (chileMap != null)
+                        if (childMap != null)
                         {
-                            return chileMap.GetFirstItemMapModel();
+                            return childMap.GetFirstItemMapModel();
                         }
                     }
 

@@ -18,14 +18,14 @@ namespace Business.BusinessModel
         public RecycleRecord(MapModel source)
         {
             this.identifier = source.Identifier;
-            // A Folder maps to Group and the value 1 (Item) maps to File. Any other file type
-            // leaves type at its default.
+            // A Folder maps to Group and an Item maps to File. Any other file type leaves type at
+            // its default.
             if (source.FileType == MMMapType.Folder)
             {
                 this.type = RecycleRecordType.Group;
 
             }
-            else if (Convert.ToInt32(source.FileType) == 1)
+            else if (source.FileType == MMMapType.Item)
             {
                 this.type = RecycleRecordType.File;
             }
