@@ -54,9 +54,9 @@ namespace MindNetCommon.Helper
                         {
                             // Matched by file name alone: "C:\img\a.png" looks up "a.png", so
                             // equal file names get the same URL.
-                            string imgPath = Path.GetFileName(model.ImagePath);
+                            string fileName = Path.GetFileName(model.ImagePath);
                             string imgUrl;
-                            if (res.imageNameMap.TryGetValue(imgPath, out imgUrl))
+                            if (res.imageNameMap.TryGetValue(fileName, out imgUrl))
                             {
                                 model.ImagrUrl = imgUrl;
                                 successModels.Add(model);

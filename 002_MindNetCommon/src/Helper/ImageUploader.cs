@@ -93,9 +93,9 @@ namespace MindNetCommon.Helper
                 int index = 0;
                 while (ImageUploadModels.Count > 0)
                 {
-                    ImageUploadModel imageView = ImageUploadModels[0];
-                    UploadTask.UploadImages.Add(imageView);
-                    ImageUploadModels.Remove(imageView);
+                    ImageUploadModel imageUploadModel = ImageUploadModels[0];
+                    UploadTask.UploadImages.Add(imageUploadModel);
+                    ImageUploadModels.Remove(imageUploadModel);
                     // Pre-increment caps a batch at ImageCountPerTask images. With 7 queued,
                     // batches of 3, 3 and 1 are taken in turn.
                     if (++index >= ImageCountPerTask)
@@ -116,8 +116,7 @@ namespace MindNetCommon.Helper
                             // Counts were just incremented by UpdateErrorInfo, so this filter sees the
                             // attempt that just failed. Every failed image also goes onto the failed
                             // list, including those re-queued here.
-                            List<ImageUploadModel> temp = failedImages.FindAll(p => p.FailedTimes < MaxFailedTimes);
-                            this.ImageUploadModels.AddRange(temp);
+                            this.ImageUploadModels.AddRange(failedImages.FindAll(p => p.FailedTimes < MaxFailedTimes));
                             this.FailedImageUploadModels.AddRange(failedImages);
                         }
                         if (successImages != null && successImages.Count > 0)
@@ -198,10 +197,10 @@ namespace MindNetCommon.Helper
             // by Identifier, and the URL is saved with the uploaded flag.
             foreach (var item in nodeModels)
             {
-                ImageUploadModel temp = imageUploadModels.Find(p => p.Identifier.Equals(item.Identifier));
-                if (temp != null)
+                ImageUploadModel uploadedImage = imageUploadModels.Find(p => p.Identifier.Equals(item.Identifier));
+                if (uploadedImage != null)
                 {
-                    item.ContentImageUrl = temp.ImagrUrl;
+                    item.ContentImageUrl = uploadedImage.ImagrUrl;
                     item.NodeImageUploaded = true;
                 }
             }
