@@ -454,10 +454,10 @@ namespace WPFMindControls.Node
                     {
                         borderPen.Freeze();
                     }
-                    var tInfalted= getBorderRect(gap);
-                    drawingContext.PushGuidelineSet(this.GenerateGuidelines(tInfalted.Location, tInfalted.Size));
+                    var inflatedRect = getBorderRect(gap);
+                    drawingContext.PushGuidelineSet(this.GenerateGuidelines(inflatedRect.Location, inflatedRect.Size));
 
-                    drawer.DrawRoundedRectangle(tInfalted, _BorderRadius, Brushes.Transparent, borderPen,drawingContext);
+                    drawer.DrawRoundedRectangle(inflatedRect, _BorderRadius, Brushes.Transparent, borderPen,drawingContext);
                 }
 
                 // While no downloaded or cached picture exists, the placeholder given to the
@@ -598,7 +598,7 @@ namespace WPFMindControls.Node
                     imageRect = new Rect(imageRect.X + Math.Round((imageRect.Width - dw) / 2), imageRect.Y + Math.Round((imageRect.Height - dh) / 2), dw, dh);
                 }
             }
-            drawer.DrawRoundedRectangle(new Rect(Location, renderSize), 5, back, new Pen(this.BorderColor, 2), context);
+            drawer.DrawRoundedRectangle(new Rect(Location, renderSize), MindBaseNode._BorderRadius, back, new Pen(this.BorderColor, 2), context);
             if (img != null)
                 drawer.DrawImage(img, imageRect, context);
             base.RenderInContext(context);
@@ -645,28 +645,28 @@ namespace WPFMindControls.Node
                 // x 100.
                 if (height < MinImageSize || width < MinImageSize)
                 {
-                    double heightWidthRatio = width / height;
+                    double widthHeightRatio = width / height;
                     if (height <= width)
                     {
                         //图片的高为短边
                         height = MinImageSize + 5;
-                        width = Math.Round(height * heightWidthRatio);
+                        width = Math.Round(height * widthHeightRatio);
                     }
                     else
                     {
                         //图片的宽为短边
                         width = MinImageSize + 5;
-                        height = Math.Round(width / heightWidthRatio);
+                        height = Math.Round(width / widthHeightRatio);
                     }
                 }
 
                 // Pictures wider than maxWidth are scaled down to that width, keeping the ratio.
                 // For example, with a limit of 250, 500 x 300 becomes 250 x 150.
-                double widthHeightRatio = height / width;
+                double heightWidthRatio = height / width;
                 if (width > maxWidth)
                 {
                     width = maxWidth;
-                    height = width * widthHeightRatio;
+                    height = width * heightWidthRatio;
                 }
                 //将设置好的图片大小存起来
                 NodeModel.ImageSize = new KeyValuePair<int, int>((int)width, (int)height);
@@ -750,7 +750,7 @@ namespace WPFMindControls.Node
             }
             x = System.Math.Round(x);
             y = System.Math.Round(y);
-            return new Point((int)x, y);
+            return new Point(x, y);
         }
 
 
@@ -775,15 +775,12 @@ namespace WPFMindControls.Node
         /// <returns></returns>
         public ImageSource RotateImage(ImageSource item, int Angle)
         {
-            var bi = item as BitmapSource;
             var tb = new TransformedBitmap();
             tb.BeginInit();
-            tb.Source = bi;
-            var rt = new RotateTransform(Angle);
-            tb.Transform = rt;
+            tb.Source = item as BitmapSource;
+            tb.Transform = new RotateTransform(Angle);
             tb.EndInit();
-            bi = tb;
-            return bi;
+            return tb;
         }
 
 
@@ -869,17 +866,17 @@ namespace WPFMindControls.Node
             Rect rect = Rect.Inflate(ContentRect, new Size(gap, gap));
 
             Size adornerSize = new Size(AdornerSize, AdornerSize);
-            double halfaps = Math.Round((rect.Width - AdornerSize) / 2);
-            double halfhps = Math.Round((rect.Height - AdornerSize) / 2);
+            double middleOffsetX = Math.Round((rect.Width - AdornerSize) / 2);
+            double middleOffsetY = Math.Round((rect.Height - AdornerSize) / 2);
 
             LeftTopEdgeArea = new Rect(rect.Location, adornerSize);
             RightTopEdgeArea = new Rect(new Point(rect.X + rect.Width - AdornerSize, rect.Y), adornerSize);
             LeftBottomEdgeArea = new Rect(new Point(rect.X, rect.Y + rect.Height - AdornerSize), adornerSize);
             RightBottomEdgeArea = new Rect(new Point(rect.X + rect.Width - AdornerSize, rect.Y + rect.Height - AdornerSize), adornerSize);
-            LeftEdgeArea = new Rect(new Point(rect.X, rect.Y + halfhps), adornerSize);
-            RightEdgeArea = new Rect(new Point(rect.X + rect.Width - AdornerSize, rect.Y + halfhps), adornerSize);
-            TopEdgeArea = new Rect(new Point(rect.X + halfaps, rect.Y), adornerSize);
-            BottomEdgeArea = new Rect(new Point(rect.X + halfaps, rect.Y + rect.Height - AdornerSize), adornerSize);
+            LeftEdgeArea = new Rect(new Point(rect.X, rect.Y + middleOffsetY), adornerSize);
+            RightEdgeArea = new Rect(new Point(rect.X + rect.Width - AdornerSize, rect.Y + middleOffsetY), adornerSize);
+            TopEdgeArea = new Rect(new Point(rect.X + middleOffsetX, rect.Y), adornerSize);
+            BottomEdgeArea = new Rect(new Point(rect.X + middleOffsetX, rect.Y + rect.Height - AdornerSize), adornerSize);
 
             leftAdorner.Frame = LeftEdgeArea;
             leftTopAdorner.Frame = LeftTopEdgeArea;
